@@ -16,5 +16,6 @@ public partial class AppShell : Shell
         Routing.RegisterRoute("NewStories", typeof(NewStories));
         Routing.RegisterRoute("PoorNetworkPage", typeof(PoorNetworkPage));
         Routing.RegisterRoute("PoorNetwork2", typeof(PoorNetwork2));
+        Routing.RegisterRoute("PoorNetworkPage3", typeof(PoorNetworkPage3));
     }
 }

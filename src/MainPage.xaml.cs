@@ -152,6 +152,8 @@ public partial class MainPage : ContentPage
             string message = ex.Message;
             ShowErrorPopup();
         }
+        // Runs on every navigated event, so a pull-to-refresh spinner stops even after an error.
+        refreshView.IsRefreshing = false;
     }
 
     /// <summary>
@@ -180,7 +182,7 @@ public partial class MainPage : ContentPage
         var popup = new Solsavex.PopUp.PopupPage();
         try
         {
-            await CommunityToolkit.Maui.Views.PopupExtensions.ShowPopupAsync(this, popup);
+            CommunityToolkit.Maui.Views.PopupExtensions.ShowPopup(this, popup);
             string facebookUrl = "https://www.facebook.com/solsavexofficial";
             await Microsoft.Maui.ApplicationModel.LauncherExtensions.OpenAsync(Microsoft.Maui.ApplicationModel.Launcher.Default, facebookUrl);
         }

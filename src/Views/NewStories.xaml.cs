@@ -25,7 +25,7 @@ public partial class NewStories : ContentPage
     }
 
     /// <summary>
-    /// Handlers are attached here and detached on disappearing, in addition to the XAML hookups.
+    /// Handlers are attached here and detached on disappearing, so a hidden page stops reacting.
     /// </summary>
     protected override void OnAppearing()
     {
