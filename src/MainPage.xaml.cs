@@ -111,8 +111,9 @@ public partial class MainPage : ContentPage
         {
             // The flag stops redirects from opening a second popup. It is set only inside the
             // queued main-thread callback, so two navigations that arrive before the callback runs
-            // can both pass this check.
-            if (!isPopupVisible)
+            // can both pass this check. A link cancelled by OnWebViewNavigating never loads here,
+            // so it opens no popup.
+            if (!isPopupVisible && !e.Cancel)
             {
                 MainThread.BeginInvokeOnMainThread(() =>
                 {

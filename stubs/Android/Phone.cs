@@ -45,6 +45,8 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
     public static Phone Launch(Assembly app)
     {
         var phone = new Phone();
+        foreach (var popup in Popup.Open.ToList())
+            popup.Close(); // left by an app that ran before, in this process
         var types = app.GetTypes();
         var application = types.Single(t => t.IsDefined(typeof(ApplicationAttribute)));
         var activity = types.Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
@@ -158,11 +160,16 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
                     break;
                 case ItemsView { ItemsSource: { } items, ItemTemplate: { } template }:
                     var slides = items.Cast<object>().Select(item =>
-                        string.Join(" ", Find<Label>((Element)template.CreateContent()).Select(label =>
+                    {
+                        var slide = (View)template.CreateContent();
+                        slide.BindingContext = item;
+                        return string.Join(" ", Find<Element>(slide).Select(view => view switch
                         {
-                            label.BindingContext = item;
-                            return label.Text;
-                        })));
+                            Label label => label.Text,
+                            Image { Source: FileImageSource image } => $"({image.File})",
+                            _ => null,
+                        }).OfType<string>());
+                    });
                     lines.Add($"  slides: {string.Join(" | ", slides)}");
                     break;
             }
