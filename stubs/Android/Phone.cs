@@ -18,7 +18,7 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
 {
     readonly Queue<Action> queue = new();
     readonly Thread uiThread = Thread.CurrentThread;
-    readonly List<string> happened = new();
+    readonly List<string> happened = new(); // scripts run and addresses opened since the last screen
     IServiceProvider services = null!;
     MauiContext context = null!;
     AlertArguments? alert;
@@ -61,7 +61,7 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
         services = app.Services;
         context = new MauiContext(this);
         Window = (Window)app.Application.CreateWindow(new ActivationState(context));
-        Window.Handler = new Renderer(context);
+        Window.Handler = new WindowRenderer(context);
         Render();
     }
 
@@ -95,7 +95,7 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
                 alert = null;
                 break;
             case "back":
-                if (!OnScreen.SendBackButtonPressed() && !Window.Page!.SendBackButtonPressed())
+                if (!Window.Page!.SendBackButtonPressed())
                     return "nothing to go back to";
                 break;
             case "network" when rest is "on" or "off":
@@ -252,10 +252,10 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
 
     public async Task<bool> TryOpenAsync(Uri uri) => await CanOpenAsync(uri) && await OpenAsync(uri);
 
-    /// <summary>The renderer of a window or page: gives it the MauiContext.</summary>
-    class Renderer : ElementHandler<IWindow, object>
+    /// <summary>The renderer of the window: gives it the MauiContext.</summary>
+    class WindowRenderer : ElementHandler<IWindow, object>
     {
-        public Renderer(IMauiContext context) : base(new PropertyMapper<IWindow>())
+        public WindowRenderer(IMauiContext context) : base(new PropertyMapper<IWindow>())
         {
             SetMauiContext(context);
         }
@@ -263,6 +263,7 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
         protected override object CreatePlatformElement() => new();
     }
 
+    /// <summary>The renderer of a page: alerts and popups need one.</summary>
     class PageRenderer : ViewHandler<IView, object>
     {
         public PageRenderer(IMauiContext context) : base(new PropertyMapper<IView>())
