@@ -70,7 +70,8 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
     /// <summary>Does one action; returns why it could not be done, or null.</summary>
     public string? Do(string action)
     {
-        var (verb, rest) = (action.Split(' ', 2)[0], action.Contains(' ') ? action.Split(' ', 2)[1].Trim() : "");
+        var words = action.Split(' ', 2);
+        var (verb, rest) = (words[0], words.Length > 1 ? words[1].Trim() : "");
         var popup = Popup.Open.LastOrDefault();
         if (alert is not null && verb is not ("ok" or "network"))
             return "an alert is open: tap ok";
@@ -315,9 +316,9 @@ public sealed class Phone : SynchronizationContext, IDispatcher, IDispatcherProv
             (Address, State) = (url, "loading");
             Current.Dispatch(() =>
             {
-                var result = Current.Network ? WebNavigationResult.Success : WebNavigationResult.Failure;
-                State = Current.Network ? "loaded" : "failed";
-                VirtualView.Navigated(how, url, result);
+                var loaded = Current.Network;
+                State = loaded ? "loaded" : "failed";
+                VirtualView.Navigated(how, url, loaded ? WebNavigationResult.Success : WebNavigationResult.Failure);
             });
         });
     }
