@@ -68,7 +68,7 @@ public partial class MainPage : ContentPage
                         document.querySelectorAll('a').forEach(a => {
                             a.addEventListener('click', function(event) {
                                 event.preventDefault();
-                                window.location.href = 'customscheme://intercept';
+                                window.location.href = a.href;
                             });
                         });
                     ";
@@ -109,17 +109,17 @@ public partial class MainPage : ContentPage
     {
         try
         {
-            // The flag stops redirects from opening a second popup. It is set only inside the
-            // queued main-thread callback, so two navigations that arrive before the callback runs
-            // can both pass this check. A link cancelled by OnWebViewNavigating never loads here,
+            // The flag stops redirects from opening a second popup. It is set before the popup is
+            // queued to the main thread, so a second navigation that arrives before the callback
+            // runs fails this check. A link cancelled by OnWebViewNavigating never loads here,
             // so it opens no popup.
             if (!isPopupVisible && !e.Cancel)
             {
+                isPopupVisible = true;
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     currentPopup = new Solsavex.PopUp.PopupPage();
                     CommunityToolkit.Maui.Views.PopupExtensions.ShowPopup(this, currentPopup);
-                    isPopupVisible = true;
                 });
             }
         }

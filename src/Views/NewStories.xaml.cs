@@ -53,12 +53,12 @@ public partial class NewStories : ContentPage
         {
             if(!isPopupVisible)
             {
-                // The flag is set inside the main-thread callback, so two quick Navigating events
-                // can both pass the check before either popup appears.
+                // The flag is set before the main-thread callback is queued, so a second quick
+                // Navigating event fails the check and opens no second popup.
+                isPopupVisible = true;
                 MainThread.BeginInvokeOnMainThread(() => {
                     currentPopup = new PopupPage();
                     this.ShowPopup(currentPopup);
-                    isPopupVisible = true;
                 });
             }
         }

@@ -40,8 +40,8 @@ public partial class ReadStories : ContentPage
 	}
 
 	/// <summary>
-	/// Only the first navigation opens a popup; isPopupVisible is set inside the main-thread
-	/// callback, so a second event before it runs can open another.
+	/// Only the first navigation opens a popup; isPopupVisible is set before the main-thread
+	/// callback is queued, so a second event before it runs opens no other.
 	/// </summary>
 	private void OnNavigating(object sender, WebNavigatingEventArgs e)
 	{
@@ -49,12 +49,11 @@ public partial class ReadStories : ContentPage
 		{
 			if (!isPopupVisible)
 			{
+				isPopupVisible = true;
 				MainThread.BeginInvokeOnMainThread(() =>
 				{
 					currentPopup = new PopupPage();
                     this.ShowPopup(currentPopup);
-
-                    isPopupVisible = true;
 				});
 			}
 		}

@@ -43,16 +43,15 @@ public partial class SignupPage : ContentPage
     {
         try
         {
-            // The flag is set only after the queued callback runs, so two quick Navigating events
-            // can each queue a popup and only the last one is kept in currentPopup.
+            // The flag is set before the callback is queued, so a second quick Navigating event
+            // queues no second popup.
             if (!isPopupVisible)
             {
+                isPopupVisible = true;
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     currentPopup = new PopupPage();
                     this.ShowPopup(currentPopup);
-
-                    isPopupVisible = true;
                 });
             }
         }
