@@ -1,4 +1,5 @@
 using System;
+using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -11,7 +12,7 @@ public partial class MainPage : ContentPage
 {
     private int currentIndex = 0;
     private bool isPopupVisible = false;
-    private CommunityToolkit.Maui.Views.Popup? currentPopup;
+    private Popup? currentPopup;
 
     public MainPage()
     {
@@ -118,8 +119,8 @@ public partial class MainPage : ContentPage
                 isPopupVisible = true;
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    currentPopup = new Solsavex.PopUp.PopupPage();
-                    CommunityToolkit.Maui.Views.PopupExtensions.ShowPopup(this, currentPopup);
+                    currentPopup = new PopupPage();
+                    this.ShowPopup(currentPopup);
                 });
             }
         }
@@ -143,7 +144,7 @@ public partial class MainPage : ContentPage
             // poor-network screen.
             if (isPopupVisible && currentPopup != null)
             {
-                await currentPopup.CloseAsync(null);
+                await currentPopup.CloseAsync();
                 isPopupVisible = false;
                 currentPopup = null;
             }
@@ -168,8 +169,8 @@ public partial class MainPage : ContentPage
 
     private async void Login(object sender, EventArgs e)
     {
-        Solsavex.PopUp.PopupPage popup = new Solsavex.PopUp.PopupPage();
-        CommunityToolkit.Maui.Views.PopupExtensions.ShowPopup(this, popup);
+        PopupPage popup = new PopupPage();
+        this.ShowPopup(popup);
 
         // Navegate to signup screen
         await Shell.Current.GoToAsync("SignupPage");
@@ -180,12 +181,12 @@ public partial class MainPage : ContentPage
 
     private async void GotoFaceBook(object sender, EventArgs e)
     {
-        var popup = new Solsavex.PopUp.PopupPage();
+        var popup = new PopupPage();
         try
         {
-            CommunityToolkit.Maui.Views.PopupExtensions.ShowPopup(this, popup);
+            this.ShowPopup(popup);
             string facebookUrl = "https://www.facebook.com/solsavexofficial";
-            await Microsoft.Maui.ApplicationModel.LauncherExtensions.OpenAsync(Microsoft.Maui.ApplicationModel.Launcher.Default, facebookUrl);
+            await Launcher.Default.OpenAsync(facebookUrl);
         }
         catch (Exception)
         {
@@ -200,8 +201,8 @@ public partial class MainPage : ContentPage
 
     private async void Stories(object sender, EventArgs e)
     {
-        Solsavex.PopUp.PopupPage popup = new Solsavex.PopUp.PopupPage();
-        CommunityToolkit.Maui.Views.PopupExtensions.ShowPopup(this, popup);
+        PopupPage popup = new PopupPage();
+        this.ShowPopup(popup);
 
         // Navegate to stories screen
         await Shell.Current.GoToAsync("ReadStories");

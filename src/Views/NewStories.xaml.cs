@@ -12,7 +12,7 @@ public partial class NewStories : ContentPage
     /// Keeps at most one loading popup open across redirects that fire Navigating more than once.
     /// </summary>
     private bool isPopupVisible = false;
-    private CommunityToolkit.Maui.Views.Popup? currentPopup;
+    private Popup? currentPopup;
 
     public NewStories(string url)
     {
@@ -101,7 +101,7 @@ public partial class NewStories : ContentPage
 
     private async void ShowErrorPopup()
     {
-        await Shell.Current.GoToAsync($"PoorNetworkPage3");
+        await Shell.Current.GoToAsync("PoorNetworkPage3");
     }
 
 }
